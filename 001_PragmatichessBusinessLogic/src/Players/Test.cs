@@ -1,0 +1,47 @@
+/*
+ * Checks one test position: ParseEpd builds a game and the expected move from the text, then
+ * EpdTest lets the engine move and compares the two moves by reference.
+ */
+using Pragmatichess.BusinessLogic.Games;
+using Pragmatichess.BusinessLogic.Utilities;
+using System;
+namespace Pragmatichess.BusinessLogic.Players
+{
+	public class Test
+	{
+		public static bool EpdTest(string epd, PragmaticPlayer player, TimeControl timeControl)
+		{
+			if (epd == null)
+			{
+				throw new ArgumentNullException("epd");
+			}
+			if (player == null)
+			{
+				throw new ArgumentNullException("player");
+			}
+			if (timeControl == null)
+			{
+				throw new ArgumentNullException("timeControl");
+			}
+			Game game;
+			Move bestMove;
+			Test.ParseEpd(epd, out game, out bestMove);
+			Move move = player.CompMove(game, timeControl);
+			return object.ReferenceEquals(move, bestMove);
+		}
+		internal static void ParseEpd(string epd, out Game game, out Move bestMove)
+		{
+			int num = epd.IndexOf("bm");
+			int num2 = epd.IndexOf(";");
+			// Text before bm becomes the position, with 0 1 appended as the move counters; bm must
+			// be present and precede the first semicolon, else IndexOf gives -1 and Substring
+			// throws.
+			string fen = epd.Substring(0, num) + "0 1";
+			// Skips bm and one space, so "w - - bm Qd1+;" yields the move name Qd1+.
+			int num3 = num + 3;
+			string name = epd.Substring(num3, num2 - num3);
+			game = Game.FromFen(fen);
+			bestMove = SanConverter.GetBoard(game.CurrentBoard, name).Move;
+		}
+	}
+}
