@@ -12,5 +12,6 @@ namespace Pragmatichess.BusinessLogic
     LoadGame,
     ChangeIndex,
     MakeMove,
+    GameAquired,
   }
 }

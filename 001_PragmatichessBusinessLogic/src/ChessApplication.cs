@@ -44,7 +44,7 @@ namespace Pragmatichess.BusinessLogic
             this.game = new Game();
 			this.WhitePlayer = new HumanPlayer();
 			this.BlackPlayer = new HumanPlayer();
-			this.TimeControl = new TimeControl();
+			this.TimeControl = TimeControl.Default;
 		}
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace Pragmatichess.BusinessLogic
 		{
             // Next(960) returns 0 to 959, one id for each Chess960 starting position.
             int id = rnd.Next(960);
-            Position pos = Position.FromId(id);
+            Board pos = Board.FromId(id);
 			this.NewGame(pos);
 		}
 
@@ -246,7 +246,7 @@ namespace Pragmatichess.BusinessLogic
 		/// </summary>
 		public void NewGame()
 		{
-			this.NewGame(Position.InitialClassic);
+			this.NewGame(Board.InitialClassic);
 		}
         
         /// <summary>
@@ -343,7 +343,7 @@ namespace Pragmatichess.BusinessLogic
         /// Inits a new game.
         /// </summary>
         /// <param name="pos">Begin position</param>
-		private void NewGame(Position pos)
+		private void NewGame(Board pos)
 		{
             Game g = new Game(pos);
 			this.ChangeState(g, ChangeGameReason.NewGame);

@@ -8,6 +8,7 @@ namespace Pragmatichess.BusinessLogic
     None,
     Checkmate,
     Draw,
+    Stalemate = Draw,
   }
 
   /// <summary>
@@ -20,7 +21,7 @@ namespace Pragmatichess.BusinessLogic
 
     // positions are constructed before making move
     // and after load move there are copy (objets can be the same) 
-    Position[] positions;                                             // this is a dynamic attribute, it's change after move or change current index
+    Board[] positions;                                             // this is a dynamic attribute, it's change after move or change current index
 
     int currentIndex;                                                 // this is a dynamic attribute
 
@@ -35,7 +36,7 @@ namespace Pragmatichess.BusinessLogic
     };
 
     /// <summary>Initializes a new instance of the <see cref="Game"/> class.</summary>
-    public Game(Tags tagsArg, Position[] positionsArg, int currentIndexArg)
+    public Game(Tags tagsArg, Board[] positionsArg, int currentIndexArg)
     {
       if (tagsArg == null)
       {
@@ -57,7 +58,7 @@ namespace Pragmatichess.BusinessLogic
     }
 
     /// <summary>Initializes a new instance of the <see cref="Game"/> class</summary>
-    public Game(Position pos)
+    public Game(Board pos)
     {
       if (pos == null)
       {
@@ -66,11 +67,11 @@ namespace Pragmatichess.BusinessLogic
 
       tags = new Tags();
       // currentIndex keeps its default 0, the only position.
-      positions = new Position[] { pos };
+      positions = new Board[] { pos };
     }
 
     /// <summary>Initializes a new instance of the <see cref="Game"/> class.</summary>
-    public Game() : this(Position.InitialClassic)
+    public Game() : this(Board.InitialClassic)
     {
     }
 
@@ -87,7 +88,7 @@ namespace Pragmatichess.BusinessLogic
       get { return positions.Length; }
     }
 
-    public Position this[int positionNumber]
+    public Board this[int positionNumber]
     {
       get
       {
@@ -101,12 +102,12 @@ namespace Pragmatichess.BusinessLogic
       get { return currentIndex; }
     }
 
-    public Position StartPosition
+    public Board StartPosition
     {
       get { return positions[0]; }
     }
 
-    public Position CurrentPosition
+    public Board CurrentPosition
     {
       get { return positions[currentIndex]; }
     }
@@ -162,7 +163,7 @@ namespace Pragmatichess.BusinessLogic
         return null;
       }
 
-      Position newPos = this.CurrentPosition.MakeMove(move);
+      Board newPos = this.CurrentPosition.MakeMove(move);
       if (newPos == null)
       {
         return null;
@@ -170,7 +171,7 @@ namespace Pragmatichess.BusinessLogic
       int newCurrentIndex = CurrentIndex + 1;
       // Positions after the current index are discarded, so a move made after stepping back starts
       // a new line of play.
-      Position[] newPositions = new Position[newCurrentIndex + 1];
+      Board[] newPositions = new Board[newCurrentIndex + 1];
       Array.Copy(positions, 0, newPositions, 0, newCurrentIndex);
       newPositions[newCurrentIndex] = newPos;
 
@@ -200,7 +201,7 @@ namespace Pragmatichess.BusinessLogic
       // is a draw.
       for (int positionNumber = 0; positionNumber < this.CurrentIndex; positionNumber++)
       {
-        if (this.CurrentPosition.Repeat(positions[positionNumber]))
+        if (this.CurrentPosition.IsRepetition(positions[positionNumber]))
         {
           repeats++;
         }
@@ -246,7 +247,7 @@ namespace Pragmatichess.BusinessLogic
     }
 
     // This is a static method
-    public static GameResult Result(Position pos)
+    public static GameResult Result(Board pos)
     {
       if (pos == null)
       {
@@ -256,7 +257,7 @@ namespace Pragmatichess.BusinessLogic
       // No legal continuation: checkmate when in check, otherwise stalemate, which is a draw.
       if (pos.BuildPositions().Length == 0)
       {
-        if (pos.Check())
+        if (pos.Check)
         {
           return GameResult.Checkmate;
         }

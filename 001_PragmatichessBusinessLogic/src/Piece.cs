@@ -13,6 +13,7 @@ namespace Pragmatichess.BusinessLogic
 		public const byte WhiteQueen  = 0x04;
 		public const byte WhiteKing   = 0x05;
 		public const byte Empty       = 0x06;
+		public const byte EmptySquare = Empty;
 		public const byte BlackPawn   = 0x07;
 		public const byte BlackKnight = 0x08;
 		public const byte BlackBishop = 0x09;

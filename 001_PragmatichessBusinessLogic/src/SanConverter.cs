@@ -10,7 +10,7 @@ namespace Pragmatichess.BusinessLogic
 	{
 		static readonly string[] figures = { "", "N", "B", "R", "Q", "K", "", "", "N", "B", "R", "Q", "K" };
 
-		public static string GetSan(Position parent, Move move)
+		public static string GetSan(Board parent, Move move)
 		{
             if (parent == null)
             {
@@ -30,7 +30,7 @@ namespace Pragmatichess.BusinessLogic
 			// this move is chosen. If none is unique, the result is null.
 			foreach (string key in hashTable.Keys)
 			{
-				Position p = (Position)hashTable[key];
+				Board p = (Board)hashTable[key];
 
 				if (p != null && move.Equals(p.Move))
 				{
@@ -44,7 +44,7 @@ namespace Pragmatichess.BusinessLogic
 			return san;
 		}
 
-        public static Position GetPosition(Position parent, string san)
+        public static Board GetPosition(Board parent, string san)
         {
             if (parent == null)
             {
@@ -59,13 +59,13 @@ namespace Pragmatichess.BusinessLogic
             Hashtable hashTable = GetTable(parent);
             if (hashTable.Contains(san))
             {
-                return (Position)hashTable[san];
+                return (Board)hashTable[san];
             }
 
             return null;
         }
         
-		private static void Add(Hashtable table, string san, Position pos)
+		private static void Add(Hashtable table, string san, Board pos)
 		{
 			// A spelling reached by two moves becomes ambiguous and is set to null. The key is
 			// kept, so a third move cannot claim it later.
@@ -78,12 +78,12 @@ namespace Pragmatichess.BusinessLogic
 			table[san] = pos;
 		}
 
-		private static Hashtable GetTable(Position parent)
+		private static Hashtable GetTable(Board parent)
 		{
 			Hashtable res = new Hashtable();
-			Position[] pss = parent.BuildPositions();
+			Board[] pss = parent.BuildPositions();
 
-            foreach (Position pos in pss)
+            foreach (Board pos in pss)
             {
                 Move m = pos.Move;
 
@@ -99,16 +99,16 @@ namespace Pragmatichess.BusinessLogic
                     continue;
                 }
                 
-                int fig = parent[m.Coord1];
+                int fig = parent[m.SourceSquare];
                 string figure = figures[fig];
-                char file = Field.GetFileName(m.Coord1);
-                char rank = Field.GetRankName(m.Coord1);
+                char file = Square.GetFileName(m.SourceSquare);
+                char rank = Square.GetRankName(m.SourceSquare);
                 
                 // A capture is detected by a drop in the piece count, which also covers en
                 // passant, where the destination square is empty.
                 bool cap = NumberOfPieces(parent) != NumberOfPieces(pos);
                 string capture = (cap) ? "x" : "";
-                string to = capture + Field.GetName(m.Coord2);
+                string to = capture + Square.GetName(m.DestinationSquare);
                 
                 switch (m.MoveType)
                 {
@@ -130,7 +130,7 @@ namespace Pragmatichess.BusinessLogic
                 {
                     to += '#';
                 }
-                else if (pos.Check())
+                else if (pos.Check)
                 {
                     to += '+';
                 }
@@ -157,7 +157,7 @@ namespace Pragmatichess.BusinessLogic
             return res;
         }
 
-        private static int NumberOfPieces(Position pos)
+        private static int NumberOfPieces(Board pos)
         {
             int count = 0;
 

@@ -6,6 +6,7 @@
  * SelectedGame.
  */
 using System;
+using System.Data;
 using System.Globalization;
 using System.Windows.Forms;
 using Pragmatichess.BusinessLogic.Games;
@@ -71,6 +72,18 @@ namespace Pragmatichess {
 			}
 		}
 
+		/// <summary>
+		/// Sets the games of a game table; activating one loads it into the main window's game.
+		/// </summary>
+		public void SetGames(DataTable gameTable) {
+			PgnTags[] pgnTable = new PgnTags[gameTable.Rows.Count];
+			for (int n = 0; n < pgnTable.Length; n++) {
+				pgnTable[n] = BusinessLogic.GameTableManagement.GetPgnTags(gameTable.Rows[n]);
+			}
+			SetGames(pgnTable);
+			_gameTable = gameTable;
+		}
+
 		#endregion
 
 		#region Control event handlers
@@ -83,6 +96,9 @@ namespace Pragmatichess {
 				// The cast holds because SetGames adds only GameListViewItem rows.
 				GameListViewItem item = (GameListViewItem) _listViewGames.Items[items[0]];
 				_selectedGame = item.PgnTags;
+				if (_gameTable != null) {
+					Program.MainForm.ChessApplication.LoadGame(_gameTable.Rows[items[0]]);
+				}
 				DialogResult = DialogResult.OK;
 				Close();
 			}
@@ -147,6 +163,7 @@ namespace Pragmatichess {
 
 		private ListView _listViewGames;
 		private PgnTags _selectedGame;
+		private DataTable _gameTable;
 
 		#endregion
 	}

@@ -17,6 +17,11 @@ namespace Pragmatichess
 			get {return _mainForm;}
 		}
 
+		public static string StartupPath
+		{
+			get {return Application.StartupPath;}
+		}
+
 		[STAThread]
 		static void Main()
 		{

@@ -51,7 +51,7 @@ namespace Pragmatichess.BusinessLogic.Games
 				{
 					noDotsSan = san.Substring(dot+1);
 				}
-				Board newBoard = SanConverter.GetBoard(currentBoard, noDotsSan);
+				Board newBoard = Utilities.SanConverter.GetBoard(currentBoard, noDotsSan);
 				if (newBoard != null)
 				{
 					currentBoard = newBoard;

@@ -67,7 +67,7 @@ namespace Pragmatichess.BusinessLogic.Players
         /// </summary>
         /// <param name="position">The position.</param>
         /// <param name="move">The move.</param>
-        public void MakeMove(Position position, Move move)
+        public void MakeMove(Board position, Move move)
         {
             // Arguments are checked before the event is raised, so subscribers never receive a
             // null position or move.

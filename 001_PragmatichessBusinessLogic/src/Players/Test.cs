@@ -40,8 +40,8 @@ namespace Pragmatichess.BusinessLogic.Players
 			// Skips bm and one space, so "w - - bm Qd1+;" yields the move name Qd1+.
 			int num3 = num + 3;
 			string name = epd.Substring(num3, num2 - num3);
-			game = Game.FromFen(fen);
-			bestMove = SanConverter.GetBoard(game.CurrentBoard, name).Move;
+			game = new Game(Board.Parse(fen));
+			bestMove = SanConverter.GetPosition(game.CurrentPosition, name).Move;
 		}
 	}
 }

@@ -191,7 +191,7 @@ namespace Pragmatichess.BusinessLogic.Utilities
             int count = 0;
 
             for (int square = 0; square < board.Length; square++)
-                if (board[square] != Pragmatichess.BusinessLogic.Utilities.Piece.EmptySquare)
+                if (board[square] != Piece.EmptySquare)
                     count++;
 
             return count;

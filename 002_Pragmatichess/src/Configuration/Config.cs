@@ -16,6 +16,10 @@ namespace Pragmatichess.Configuration
 		public string PlayerEmail = String.Empty;
 		public string GameFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 		/// <summary>
+		/// Folder that the e-mail player's messages are delivered into.
+		/// </summary>
+		public string MailFolderPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Mail");
+		/// <summary>
 		/// Default position stored as PGN with a FEN tag and an open result.
 		/// </summary>
 		public string Pgn = "[FEN \"1q3r1k/6pp/8/4N3/8/1Q5P/6P1/7K w - - 0 1\"]\n*";

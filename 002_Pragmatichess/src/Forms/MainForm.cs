@@ -1203,7 +1203,7 @@ namespace Pragmatichess.Forms
            
             Point[] points = new Point[4]; // точки для контура
 
-            Pragmatichess.BusinessLogic.Position pos = chessApp.Game.CurrentPosition;
+            Pragmatichess.BusinessLogic.Board pos = chessApp.Game.CurrentPosition;
             Pragmatichess.BusinessLogic.Move mv = pos.Move;
 
             for (int i = 0; i < 64; i++)
@@ -1213,7 +1213,7 @@ namespace Pragmatichess.Forms
                 int field = AutoFlip(i);
                 // Outlines the origin and destination squares of the move that led to the current
                 // position. mv is null when no move led there.
-                if (mv != null && (mv.Coord1 == field || mv.Coord2 == field))
+                if (mv != null && (mv.SourceSquare == field || mv.DestinationSquare == field))
                 {                  
                     GetOriginCoord(field, points);
                     g.DrawPolygon(pen, points);

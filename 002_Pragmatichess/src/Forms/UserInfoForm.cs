@@ -146,8 +146,8 @@ namespace Pragmatichess.Forms
 			InitializeComponent();
 			LocalizeForm();
 			// Prefilled from settings so OK keeps the values unless they are edited.
-			textBoxName.Text = ConfigHelper.Config.PlayerName;
-			textBoxEmail.Text = ConfigHelper.Config.PlayerEmail;
+			textBoxName.Text = Configuration.ConfigHelper.Config.PlayerName;
+			textBoxEmail.Text = Configuration.ConfigHelper.Config.PlayerEmail;
 		}
 
 		private void LocalizeForm()
@@ -192,8 +192,8 @@ namespace Pragmatichess.Forms
 				// Settings are written only after validation passes. Cancel closes through its
 				// DialogResult and leaves them unchanged.
 				this.DialogResult = DialogResult.OK;
-				ConfigHelper.Config.PlayerName = textBoxName.Text;
-				ConfigHelper.Config.PlayerEmail = textBoxEmail.Text;
+				Configuration.ConfigHelper.Config.PlayerName = textBoxName.Text;
+				Configuration.ConfigHelper.Config.PlayerEmail = textBoxEmail.Text;
 				this.Close();
 			}
 		}

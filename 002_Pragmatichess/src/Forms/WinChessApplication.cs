@@ -56,7 +56,7 @@ namespace Pragmatichess.Forms
 					// Each non-empty line counts as one position, and one of them is chosen at
 					// random.
 					string str = RandomString(tr);
-					Position p = Position.Parse(str);
+					Board p = Board.Parse(str);
 					Game = new Game(p);
 				}
 				else if (extension == ".pgn")
@@ -91,7 +91,7 @@ namespace Pragmatichess.Forms
 
 		public void LoadFen(string fen)
 		{
-			Position p = Position.Parse(fen);
+			Board p = Board.Parse(fen);
 			Game = new Game(p);
 		}
 

@@ -52,13 +52,13 @@ namespace Pragmatichess.BusinessLogic.Players
 
 		string GetPlayerMail()
 		{
-			if (String.IsNullOrEmpty(ConfigHelper.Config.PlayerEmail))
+			if (String.IsNullOrEmpty(Configuration.ConfigHelper.Config.PlayerEmail))
 				return String.Empty;
 
-			if (ConfigHelper.Config.PlayerName.Trim().Length == 0)
-				return ConfigHelper.Config.PlayerEmail;
+			if (Configuration.ConfigHelper.Config.PlayerName.Trim().Length == 0)
+				return Configuration.ConfigHelper.Config.PlayerEmail;
 
-			return String.Format("{0}<{1}>", ConfigHelper.Config.PlayerName, ConfigHelper.Config.PlayerEmail);
+			return String.Format("{0}<{1}>", Configuration.ConfigHelper.Config.PlayerName, Configuration.ConfigHelper.Config.PlayerEmail);
 		}
 
 		void SendEmail(Game game)

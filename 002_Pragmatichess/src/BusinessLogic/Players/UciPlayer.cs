@@ -118,8 +118,8 @@ namespace Pragmatichess.BusinessLogic.Players
 
 		string CurPos(Game game)
 		{
-			Position startPosition = game.StartPosition;
-			Position currentPosition = game.CurrentPosition;
+			Board startPosition = game.StartPosition;
+			Board currentPosition = game.CurrentPosition;
 			// Non-classic starts (such as Chess 960) send only the current position as FEN, with
 			// no move list.
 			if (!startPosition.IsClassic())
