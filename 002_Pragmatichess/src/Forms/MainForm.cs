@@ -130,7 +130,7 @@ namespace Pragmatichess.Forms
             // hidden.
             notifyIcon1.ContextMenuStrip = contextMenuStrip2;
             notifyIcon1.Text = "Pragmatichess";
-            notifyIcon1.Icon = new Icon(Application.StartupPath + @"\App16.ico");
+            notifyIcon1.Icon = new Icon(Path.Combine(Application.StartupPath, "App16.ico"));
             notifyIcon1.MouseUp += new MouseEventHandler(notifyIcon1_MouseUp);
             notifyIcon1.Visible = true;
 
@@ -1112,7 +1112,7 @@ namespace Pragmatichess.Forms
         // Путь к файлу с графикой
         public static string ImagePath(string imageFile)
         {
-            return String.Format(@"{0}\Images\{1}", Application.StartupPath, imageFile);
+            return Path.Combine(Path.Combine(Application.StartupPath, "Images"), imageFile);
         }
 
         // Новое оформление доски
