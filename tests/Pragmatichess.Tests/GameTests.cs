@@ -1,0 +1,83 @@
+using System.Data;
+using System.IO;
+using Pragmatichess.BusinessLogic;
+using Pragmatichess.BusinessLogic.Players;
+using Xunit;
+
+namespace Pragmatichess.Tests
+{
+	public class GameTests
+	{
+		static Game Play(Game game, params string[] sans)
+		{
+			foreach (string san in sans)
+			{
+				Board next = SanConverter.GetPosition(game.CurrentPosition, san);
+				Assert.True(next != null, san);
+				game = game.MakeMove(next.Move);
+			}
+			return game;
+		}
+
+		[Fact]
+		public void ShortGameEndsInMateAndSurvivesPgn()
+		{
+			Game game = Play(new Game(), "f3", "e5", "g4", "Qh4#");
+			Assert.Equal(GameResult.Checkmate, game.Result());
+			Assert.Equal("0-1", game.ResultString());
+			Assert.Null(game.MakeMove(Move.Parse("e2e4")));
+
+			DataTable table = GameTableManagement.CreateGameTable();
+			GameTableManagement.AddGame(table, game);
+			GameTableManagement.AddGame(table, Play(new Game(), "e4"));
+			DataTable read = GameTableManagement.LoadGameTable(new StringReader(GameTableManagement.GetPgn(table)));
+			Assert.Equal(2, read.Rows.Count);
+			Game back = GameTableManagement.CreateGame(read.Rows[0]);
+			Assert.Equal(5, back.Count);
+			Assert.Equal(GameResult.Checkmate, back.Result());
+			Assert.Equal(2, GameTableManagement.CreateGame(read.Rows[1]).Count);
+		}
+
+		[Fact]
+		public void IllegalMoveIsRefused()
+		{
+			Assert.Null(SanConverter.GetPosition(Board.InitialClassic, "e5"));
+			Assert.Null(SanConverter.GetPosition(Board.InitialClassic, "Ke2"));
+		}
+
+		[Fact]
+		public void CastlingEnPassantAndPromotion()
+		{
+			Game game = Play(new Game(), "e4", "d5", "e5", "f5", "exf6", "Nc6", "fxg7", "Be6", "gxh8=Q", "Qd6", "Nf3", "O-O-O", "Be2", "Nf6", "O-O");
+			Board board = game.CurrentPosition;
+			Assert.Equal(MoveType.ShortCastling, board.Move.MoveType);
+			Assert.Equal((int)Piece.WhiteKing, (int)board[Square.Parse("g1")]);
+			Assert.Equal((int)Piece.BlackKing, (int)board[Square.Parse("c8")]);
+			Assert.Equal((int)Piece.WhiteQueen, (int)board[Square.Parse("h8")]);
+			Assert.Equal((int)Piece.Empty, (int)board[Square.Parse("f5")]);
+		}
+
+		[Fact]
+		public void ThreefoldRepetitionIsADraw()
+		{
+			Game game = Play(new Game(), "Nf3", "Nf6", "Ng1", "Ng8", "Nf3", "Nf6", "Ng1", "Ng8");
+			Assert.Equal(GameResult.Draw, game.Result());
+			Assert.Equal(GameResult.None, game.ChangeIndex(7).Result());
+		}
+
+		[Fact]
+		public void DefaultSettingsPgnLoadsItsPosition()
+		{
+			DataTable table = GameTableManagement.LoadGameTable(new StringReader(new Configuration.Config().Pgn));
+			Game game = GameTableManagement.CreateGame(table.Rows[0]);
+			Assert.Equal(1, game.Count);
+			Assert.True(game.WhiteMove);
+		}
+
+		[Fact]
+		public void PragmaticPlayerFindsMateInOne()
+		{
+			Assert.True(Test.EpdTest("6k1/5ppp/8/8/8/8/8/R5K1 w - - bm Ra8#;", new PragmaticPlayer(), TimeControl.CreateFixedDepth(3)));
+		}
+	}
+}
