@@ -79,5 +79,19 @@ namespace Pragmatichess.Tests
 		{
 			Assert.True(Test.EpdTest("6k1/5ppp/8/8/8/8/8/R5K1 w - - bm Ra8#;", new PragmaticPlayer(), TimeControl.CreateFixedDepth(3)));
 		}
+
+		[Fact]
+		public void UciEngineAnswersTheHumanMove()
+		{
+			var app = new Forms.WinChessApplication();
+			app.LoadBlackPlayer("UciPlayer", "/usr/games/stockfish");
+			app.TimeControl = TimeControl.CreateFixedDepth(4);
+			var answered = new System.Threading.ManualResetEvent(false);
+			app.ChangeGameEvent += delegate { if (app.Game.Count == 3) answered.Set(); };
+			app.HumanMove(Move.Parse("e2e4"));
+			Assert.True(answered.WaitOne(20000));
+			Assert.True(app.Game.WhiteMove);
+			app.Dispose();
+		}
 	}
 }
