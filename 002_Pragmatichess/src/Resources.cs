@@ -40,6 +40,7 @@ namespace Pragmatichess {
 		PragmaticMenuItemText,
 		NewcomerMenuItemText,
 		SecondsPerMoveMenuItemText,
+		LevelMenuItemText,
 		CheckmateMessage,
 		DrawMessage
 	}

@@ -143,11 +143,11 @@ namespace Pragmatichess.BusinessLogic.Games
 			Game game = _game;
 			if (game.WhiteMove)
 			{
-				_whitePlayer.AsyncCogitate(game, TimeControl);
+				_whitePlayer.AsyncCogitate(game.ToPlayerGame(), TimeControl);
 			}
 			else
 			{
-				_blackPlayer.AsyncCogitate(game, TimeControl);
+				_blackPlayer.AsyncCogitate(game.ToPlayerGame(), TimeControl);
 			}
 		}
 

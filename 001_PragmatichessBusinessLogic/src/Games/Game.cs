@@ -110,6 +110,14 @@ namespace Pragmatichess.BusinessLogic.Games
 			get { return CurrentBoard.WhiteMove; }
 		}
 
+		/// <summary>
+		/// The same boards in the game class that the players think over.
+		/// </summary>
+		internal BusinessLogic.Game ToPlayerGame()
+		{
+			return new BusinessLogic.Game(new Tags(), _boards, _currentIndex);
+		}
+
 		public override string ToString()
 		{
 			return ToPgn();

@@ -11,5 +11,6 @@ namespace Pragmatichess.BusinessLogic.Games
         None = 0,
         Checkmate = 1,
         Draw = 2,
+        Stalemate = Draw,
     }
 }

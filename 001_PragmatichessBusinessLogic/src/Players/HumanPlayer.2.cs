@@ -5,7 +5,7 @@ namespace Pragmatichess.BusinessLogic.Players
 	/// <summary>
 	/// Describes human player.
 	/// </summary>
-	public sealed class HumanPlayer : IPlayer
+	public sealed partial class HumanPlayer : IPlayer
 	{
         /// <summary>
         /// The move event.
@@ -85,6 +85,11 @@ namespace Pragmatichess.BusinessLogic.Players
             // the game has moved on.
             MoveEventArgs mea = new MoveEventArgs(position, move);
             OnMoveEvent(mea);
+            // The older window's application listens to PlayerMoved instead.
+            if (PlayerMoved != null)
+            {
+                PlayerMoved.Invoke(this, new PlayerMovedEventArgs(position, move));
+            }
         }
 
         /// <summary>

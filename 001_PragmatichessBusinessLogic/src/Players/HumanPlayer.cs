@@ -8,42 +8,13 @@ using Pragmatichess.BusinessLogic.Games;
 
 namespace Pragmatichess.BusinessLogic.Players
 {
-	#region Delegates and Arguments
-
-	public delegate void PlayerMovedEventHandler(object sender, PlayerMovedEventArgs args);
-
-	#endregion
-
-	public sealed class HumanPlayer : IPlayer
+	public sealed partial class HumanPlayer : IPlayer
 	{
         public event PlayerMovedEventHandler PlayerMoved;
 
-		#region IPlayer
-
-		/// <summary>
-		/// Does nothing; a human's moves come in through MakeMove instead.
-		/// </summary>
-		public void AsyncCogitate(Game game, TimeControl timeControl)
-		{
-		}
-
-		public void CancelCogitate()
-		{
-		}
-
-		public void ForceCogitate()
-		{
-		}
-
-		public void Dispose()
-		{
-		}
-
-		#endregion
-
 		#region Methods
 
-		public static void MakeMove(ChessApplication application, Move move)
+		public static void MakeMove(Games.ChessApplication application, Move move)
 		{
 			if (application == null)
 			{
@@ -53,32 +24,13 @@ namespace Pragmatichess.BusinessLogic.Players
 			{
 				throw new ArgumentNullException("move");
 			}
-			Game game = application.Game;
+			Games.Game game = application.Game;
 			// If the side to move is not a HumanPlayer, the as-cast gives null and the move is
 			// dropped without error.
 			HumanPlayer player = (game.WhiteMove ? application.WhitePlayer : application.BlackPlayer) as HumanPlayer;
 			if (player != null)
 			{
 				player.MakeMove(game.CurrentBoard, move);
-			}
-		}
-
-		public void MakeMove(Board board, Move move)
-		{
-			if (board == null)
-			{
-				throw new ArgumentNullException("board");
-			}
-			if (move == null)
-			{
-				throw new ArgumentNullException("move");
-			}
-			// The move is not checked against the board here, and with no subscribers the call has
-			// no effect.
-			PlayerMovedEventArgs args = new PlayerMovedEventArgs(board, move);
-			if (this.PlayerMoved != null)
-			{
-				this.PlayerMoved.Invoke(this, args);
 			}
 		}
 

@@ -2,7 +2,7 @@ using System;
 namespace Pragmatichess.BusinessLogic.Players
 {
   /// <summary>Interface for the computer player</summary>
-  public interface IPlayer : IDisposable
+  public partial interface IPlayer : IDisposable
   {
     /// <summary>
     /// Name shown for the computer player.

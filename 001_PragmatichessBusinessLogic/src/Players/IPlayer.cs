@@ -12,14 +12,8 @@ namespace Pragmatichess.BusinessLogic.Players
     /// <summary>
     /// Any implementing class will move a piece around on a chessboard.
     /// </summary>
-    public interface IPlayer : IDisposable
+    public partial interface IPlayer : IDisposable
     {
         event PlayerMovedEventHandler PlayerMoved;
-
-        void AsyncCogitate(Game game, TimeControl timeControl);
-
-        void CancelCogitate();
-
-        void ForceCogitate();
     }
 }

@@ -33,12 +33,34 @@ namespace Pragmatichess.BusinessLogic.Players
 		private DateTime _deadline;
 		private bool _timed;
 		private long _nodes;
+		private int _level;
+		private int _score;
 
 		public event MoveEventHandler MoveEvent;
+
+		public event PlayerMovedEventHandler PlayerMoved;
 
 		public string Name
 		{
 			get { return "Pragmatic"; }
+		}
+
+		/// <summary>
+		/// Depth, positions searched and score of the last search, shown by the older window.
+		/// </summary>
+		public int Level
+		{
+			get { return _level; }
+		}
+
+		public long Positions
+		{
+			get { return _nodes; }
+		}
+
+		public int Score
+		{
+			get { return _score; }
 		}
 
 		public void Init(string properties)
@@ -78,9 +100,16 @@ namespace Pragmatichess.BusinessLogic.Players
 		{
 			int generation = _generation;
 			Move move = CompMove(game, timeControl);
-			if (move != null && generation == _generation && MoveEvent != null)
+			if (move != null && generation == _generation)
 			{
-				MoveEvent(this, new MoveEventArgs(game.CurrentPosition, move));
+				if (MoveEvent != null)
+				{
+					MoveEvent(this, new MoveEventArgs(game.CurrentPosition, move));
+				}
+				if (PlayerMoved != null)
+				{
+					PlayerMoved(this, new PlayerMovedEventArgs(game.CurrentPosition, move));
+				}
 			}
 		}
 
@@ -152,6 +181,8 @@ namespace Pragmatichess.BusinessLogic.Players
 
 					// The best move goes first, so the next iteration searches it first.
 					best = (Move)moves[bestIndex];
+					_level = depth;
+					_score = alpha;
 					moves.RemoveAt(bestIndex);
 					moves.Insert(0, best);
 					object child0 = children[bestIndex];

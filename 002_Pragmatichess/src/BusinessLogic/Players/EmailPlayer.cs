@@ -30,6 +30,11 @@ namespace Pragmatichess.BusinessLogic.Players
 			add {} remove {}
 		}
 
+		public event PlayerMovedEventHandler PlayerMoved
+		{
+			add {} remove {}
+		}
+
 		public void Init(string properties) {}
 
 		public void AsyncCogitate(Game game, TimeControl timeControl)

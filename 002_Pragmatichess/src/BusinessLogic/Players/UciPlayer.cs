@@ -15,6 +15,8 @@ namespace Pragmatichess.BusinessLogic.Players
 
 		public event MoveEventHandler MoveEvent;
 
+		public event PlayerMovedEventHandler PlayerMoved;
+
 		public string Name
 		{
 			get {return Path.GetFileNameWithoutExtension(fileName);}
