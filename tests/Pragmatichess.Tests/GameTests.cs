@@ -80,17 +80,48 @@ namespace Pragmatichess.Tests
 			Assert.True(Test.EpdTest("6k1/5ppp/8/8/8/8/8/R5K1 w - - bm Ra8#;", new PragmaticPlayer(), TimeControl.CreateFixedDepth(3)));
 		}
 
-		[Fact]
-		public void UciEngineAnswersTheHumanMove()
+		[Theory]
+		[InlineData("PragmaticPlayer", "")]
+		[InlineData("UciPlayer", "/usr/games/stockfish")]
+		public void ComputerPlayerAnswersTheHumanMove(string playerType, string properties)
 		{
 			var app = new Forms.WinChessApplication();
-			app.LoadBlackPlayer("UciPlayer", "/usr/games/stockfish");
+			app.LoadBlackPlayer(playerType, properties);
 			app.TimeControl = TimeControl.CreateFixedDepth(4);
 			var answered = new System.Threading.ManualResetEvent(false);
 			app.ChangeGameEvent += delegate { if (app.Game.Count == 3) answered.Set(); };
 			app.HumanMove(Move.Parse("e2e4"));
 			Assert.True(answered.WaitOne(20000));
 			Assert.True(app.Game.WhiteMove);
+			app.Dispose();
+		}
+
+		[Fact]
+		public void SavedFenAndPgnFilesOpenAgain()
+		{
+			var app = new Forms.WinChessApplication();
+			app.HumanMove(Move.Parse("e2e4"));
+			string fen = Path.Combine(Path.GetTempPath(), "pragmatichess-test.fen");
+			string pgn = Path.ChangeExtension(fen, ".pgn");
+			app.SaveGame(fen);
+			app.SaveGame(pgn);
+			app.NewGame();
+			app.LoadGame(fen);
+			Assert.Equal(1, app.Game.Count);
+			Assert.False(app.Game.WhiteMove);
+			app.LoadGame(pgn);
+			Assert.Equal(2, app.Game.Count);
+			app.Dispose();
+		}
+
+		[Fact]
+		public void GameWithAnAddressGetsTheEmailPlayer()
+		{
+			DataTable table = GameTableManagement.LoadGameTable(new StringReader("[White \"me@example.org\"]\n[Black \"you@example.org\"]\n\n1. e4 *\n"));
+			var app = new Forms.WinChessApplication();
+			app.LoadGame(table.Rows[0]);
+			Assert.IsType<HumanPlayer>(app.BlackPlayer);
+			Assert.IsType<Pragmatichess.BusinessLogic.Players.EmailPlayer>(app.WhitePlayer);
 			app.Dispose();
 		}
 	}
