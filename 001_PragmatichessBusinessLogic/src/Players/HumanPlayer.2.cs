@@ -88,7 +88,7 @@ namespace Pragmatichess.BusinessLogic.Players
             // The older window's application listens to PlayerMoved instead.
             if (PlayerMoved != null)
             {
-                PlayerMoved.Invoke(this, new PlayerMovedEventArgs(position, move));
+                PlayerMoved.Invoke(this, mea);
             }
         }
 

@@ -102,13 +102,14 @@ namespace Pragmatichess.BusinessLogic.Players
 			Move move = CompMove(game, timeControl);
 			if (move != null && generation == _generation)
 			{
+				MoveEventArgs args = new MoveEventArgs(game.CurrentPosition, move);
 				if (MoveEvent != null)
 				{
-					MoveEvent(this, new MoveEventArgs(game.CurrentPosition, move));
+					MoveEvent(this, args);
 				}
 				if (PlayerMoved != null)
 				{
-					PlayerMoved(this, new PlayerMovedEventArgs(game.CurrentPosition, move));
+					PlayerMoved(this, args);
 				}
 			}
 		}
