@@ -15,6 +15,7 @@ namespace Pragmatichess.BusinessLogic.Players
 
 		public event MoveEventHandler MoveEvent;
 
+		// Only the older window listens to PlayerMoved, and it loads no engine.
 		public event PlayerMovedEventHandler PlayerMoved;
 
 		public string Name
