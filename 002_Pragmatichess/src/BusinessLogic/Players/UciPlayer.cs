@@ -16,7 +16,10 @@ namespace Pragmatichess.BusinessLogic.Players
 		public event MoveEventHandler MoveEvent;
 
 		// Only the older window listens to PlayerMoved, and it loads no engine.
-		public event PlayerMovedEventHandler PlayerMoved;
+		public event PlayerMovedEventHandler PlayerMoved
+		{
+			add {} remove {}
+		}
 
 		public string Name
 		{
