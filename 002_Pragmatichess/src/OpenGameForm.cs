@@ -100,7 +100,8 @@ namespace Pragmatichess {
 					Program.MainForm.ChessApplication.LoadGame(_gameTable.Rows[items[0]]);
 				}
 				DialogResult = DialogResult.OK;
-				Close();
+				// Closed once the mouse event that activated the row has finished with the list.
+				BeginInvoke(new MethodInvoker(Close));
 			}
 		}
 
