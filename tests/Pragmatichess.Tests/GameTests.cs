@@ -124,5 +124,17 @@ namespace Pragmatichess.Tests
 			Assert.IsType<Pragmatichess.BusinessLogic.Players.EmailPlayer>(app.WhitePlayer);
 			app.Dispose();
 		}
+
+		[Fact]
+		public void HelpFileLiesNextToTheProgram()
+		{
+			string folder = Path.GetDirectoryName(new System.Uri(typeof(Forms.MainForm).Assembly.CodeBase).LocalPath);
+			byte[] header = new byte[4];
+			using (FileStream chm = File.OpenRead(Path.Combine(folder, "pragmatichess.chm")))
+			{
+				chm.Read(header, 0, 4);
+			}
+			Assert.Equal("ITSF", System.Text.Encoding.ASCII.GetString(header));
+		}
 	}
 }
