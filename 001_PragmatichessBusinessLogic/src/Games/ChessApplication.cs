@@ -23,8 +23,8 @@ namespace Pragmatichess.BusinessLogic.Games
 		{
 			_game = Game.NewChess;
 			_timeControl = TimeControl.Default;
-			_whitePlayer = new HumanPlayer();
-			_blackPlayer = new HumanPlayer();
+			WhitePlayer = new HumanPlayer();
+			BlackPlayer = new HumanPlayer();
 		}
 
 		public void Dispose()
