@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Pragmatichess.BusinessLogic
 {
@@ -55,9 +56,9 @@ namespace Pragmatichess.BusinessLogic
             this.Event = string.Empty;
 			// This default is a placeholder, not a three-letter country code.
 			this.Site = "site.example";
-			// The date uses the current culture's short date format, not the YYYY.MM.DD form
-			// described above, and it is fixed when the object is constructed.
-			this.Date = DateTime.Now.ToShortDateString();
+			// The date takes the YYYY.MM.DD form described above, and it is fixed when the object
+			// is constructed.
+			this.Date = DateTime.Now.ToString("yyyy.MM.dd", CultureInfo.InvariantCulture);
 			this.Round = string.Empty;
 			this.White = string.Empty;
 			this.Black = string.Empty;

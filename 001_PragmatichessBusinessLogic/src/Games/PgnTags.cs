@@ -44,8 +44,8 @@ namespace Pragmatichess.BusinessLogic.Games
 		{
 			Event      = string.Empty;
 			Site       = "chess.example";
-			// Formatted with the current culture, so the default text differs between machines.
-			Date       = DateTime.Now.ToShortDateString();
+			// PGN's YYYY.MM.DD form, the same on every machine.
+			Date       = DateTime.Now.ToString("yyyy.MM.dd", CultureInfo.InvariantCulture);
 			Round      = string.Empty;
 			White      = string.Empty;
 			Black      = string.Empty;
