@@ -90,9 +90,10 @@ namespace Pragmatichess.BusinessLogic.Utilities
             _capturesCount = 0;
             _movesCount = 0;
 
-            // An IndexOutOfRangeException anywhere in generation ends the scan early. A failing
-            // store has already post-incremented its count, e.g. to 129 for moves, so the handler
-            // clamps both counts back to the slots actually filled.
+            // An IndexOutOfRangeException anywhere in generation, or the ArgumentException of a
+            // promotion copy that no longer fits, ends the scan early. A failing store has already
+            // post-incremented its count, e.g. to 129 for moves, so the handler clamps both counts
+            // back to the slots actually filled.
             try
             {
                 if (_whiteMove)
@@ -100,7 +101,7 @@ namespace Pragmatichess.BusinessLogic.Utilities
                 else
                     GenerateBlackMoves();
             }
-            catch (IndexOutOfRangeException)
+            catch (Exception e) when (e is IndexOutOfRangeException || e is ArgumentException)
             {
                 // Just ignore, if we go out of bounds, we've generated
                 // most the moves and we wont really notice the loss
