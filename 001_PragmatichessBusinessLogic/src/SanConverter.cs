@@ -27,14 +27,16 @@ namespace Pragmatichess.BusinessLogic
             Hashtable hashTable = GetTable(parent);
             
 			// A move can have several SAN spellings; the shortest one that maps uniquely back to
-			// this move is chosen. If none is unique, the result is null.
+			// this move is chosen, and of two equally long ones the file form ("Nbd2"), whose
+			// letter sorts after the rank form's digit ("N1d2"). If none is unique, the result is
+			// null.
 			foreach (string key in hashTable.Keys)
 			{
 				Board p = (Board)hashTable[key];
 
 				if (p != null && move.Equals(p.Move))
 				{
-					if (san == null || san.Length > key.Length)
+					if (san == null || san.Length > key.Length || (san.Length == key.Length && string.CompareOrdinal(key, san) > 0))
 					{
 						san = key;
 					}
@@ -87,15 +89,25 @@ namespace Pragmatichess.BusinessLogic
             {
                 Move m = pos.Move;
 
+                string check = "";
+                if (Game.Result(pos) == GameResult.Checkmate)
+                {
+                    check = "#";
+                }
+                else if (pos.Check)
+                {
+                    check = "+";
+                }
+
                 if (m.MoveType == MoveType.ShortCastling)
                 {
-                    Add(res, "O-O", pos);
+                    Add(res, "O-O" + check, pos);
                     continue;
                 }
 
                 if (m.MoveType == MoveType.LongCastling)
                 {
-                    Add(res, "O-O-O", pos);
+                    Add(res, "O-O-O" + check, pos);
                     continue;
                 }
                 
@@ -126,14 +138,7 @@ namespace Pragmatichess.BusinessLogic
                         break;
                 }
                 
-                if (Game.Result(pos) == GameResult.Checkmate)
-                {
-                    to += '#';
-                }
-                else if (pos.Check)
-                {
-                    to += '+';
-                }
+                to += check;
 
                 // A pawn capture registers only the file-prefixed form such as "exd5". Pawn pushes
                 // fall through and get their bare square form because the piece letter is empty.

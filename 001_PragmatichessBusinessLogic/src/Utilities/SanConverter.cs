@@ -52,8 +52,9 @@ namespace Pragmatichess.BusinessLogic.Utilities
                 // the shortest match.
                 if ((board != null) && move.Equals(board.Move))
                 {
-                    // Used the shortest san available
-                    if ((san == null) || (san.Length > key.Length))
+                    // Used the shortest san available; of two equally long ones the file form
+                    // ("Nbd2") wins over the rank form ("N1d2"), as letters sort after digits.
+                    if ((san == null) || (san.Length > key.Length) || ((san.Length == key.Length) && (string.CompareOrdinal(key, san) > 0)))
                         san = key;
                 }
             }
@@ -115,11 +116,18 @@ namespace Pragmatichess.BusinessLogic.Utilities
 
                 if ((destinationSquare == -1) || (move.DestinationSquare == destinationSquare))
                 {
+                    // Is a win/lose/draw
+                    string check = "";
+                    if (Pragmatichess.BusinessLogic.Games.Game.Result(board) == Pragmatichess.BusinessLogic.Games.GameResult.Checkmate)
+                        check = "#";
+                    else if (board.Check)
+                        check = "+";
+
                     if (move.MoveType == MoveType.ShortCastling)
-                        Add(table, "O-O", board);
+                        Add(table, "O-O" + check, board);
 
                     else if (move.MoveType == MoveType.LongCastling)
-                        Add(table, "O-O-O", board);
+                        Add(table, "O-O-O" + check, board);
 
                     else // A full blown san required
                     {
@@ -155,11 +163,7 @@ namespace Pragmatichess.BusinessLogic.Utilities
                                 break;
                         }
 
-                        // Is a win/lose/draw
-                        if (Pragmatichess.BusinessLogic.Games.Game.Result(board) == Pragmatichess.BusinessLogic.Games.GameResult.Checkmate)
-                            san += '#';
-                        else if (board.Check)
-                            san += '+';
+                        san += check;
 
                         // If it's a pawn, the shortened version doesn't 
                         // include the pawn name, but if we have to, we punch 
