@@ -53,9 +53,7 @@ namespace Pragmatichess.BusinessLogic
         public void Dispose()
         {
             Dispose(true);
-            // This passes the literal true rather than this, so finalization of this object is not
-            // suppressed.
-            GC.SuppressFinalize(true);  
+            GC.SuppressFinalize(this);  
         }
 
         /// <summary>

@@ -227,7 +227,7 @@ namespace Pragmatichess.BusinessLogic
 
         case GameResult.Draw:
           {
-            return "1/2 - 1/2";
+            return "1/2-1/2";
           }
 
         case GameResult.Checkmate:

@@ -218,7 +218,7 @@ namespace Pragmatichess.BusinessLogic.Games
 			}
 			if (result == GameResult.Draw)
 			{
-				return "1/2 - 1/2";
+				return "1/2-1/2";
 			}
 			if (result == GameResult.Checkmate)
 			{
