@@ -1,4 +1,5 @@
 using System.Data;
+using System.Globalization;
 using System.IO;
 using Pragmatichess.BusinessLogic;
 using Pragmatichess.BusinessLogic.Players;
@@ -36,6 +37,13 @@ namespace Pragmatichess.Tests
 			Assert.Equal(5, back.Count);
 			Assert.Equal(GameResult.Checkmate, back.Result());
 			Assert.Equal(2, GameTableManagement.CreateGame(read.Rows[1]).Count);
+
+			// Castling that gives check is written and read with its "+".
+			table = GameTableManagement.CreateGameTable();
+			GameTableManagement.AddGame(table, Play(new Game(Board.Parse("5k2/8/8/8/8/8/8/4K2R w K - 0 1")), "O-O+"));
+			string pgn = GameTableManagement.GetPgn(table);
+			Assert.Contains("1. O-O+ *", pgn);
+			Assert.Equal(2, GameTableManagement.CreateGame(GameTableManagement.LoadGameTable(new StringReader(pgn)).Rows[0]).Count);
 		}
 
 		[Fact]
@@ -55,6 +63,10 @@ namespace Pragmatichess.Tests
 			Assert.Equal((int)Piece.BlackKing, (int)board[Square.Parse("c8")]);
 			Assert.Equal((int)Piece.WhiteQueen, (int)board[Square.Parse("h8")]);
 			Assert.Equal((int)Piece.Empty, (int)board[Square.Parse("f5")]);
+
+			// Thirty captures before a pawn that may promote no longer leave room for its four
+			// promotions; the generator keeps what fits and the quiet moves.
+			Play(new Game(Board.Parse("1N2N1NK/N2NN2N/2n2n2/NN1NN1NN/NN1NN1NN/2n2n2/N2NN2p/kN1NN1N1 b - - 0 1")), "Nd8");
 		}
 
 		[Fact]
@@ -72,6 +84,14 @@ namespace Pragmatichess.Tests
 			Game game = GameTableManagement.CreateGame(table.Rows[0]);
 			Assert.Equal(1, game.Count);
 			Assert.True(game.WhiteMove);
+		}
+
+		[Fact]
+		public void OlderApplicationTakesTheHumanMove()
+		{
+			var app = new Pragmatichess.BusinessLogic.Games.ChessApplication();
+			HumanPlayer.MakeMove(app, Move.Parse("e2e4"));
+			Assert.False(app.Game.WhiteMove);
 		}
 
 		[Fact]
@@ -99,12 +119,16 @@ namespace Pragmatichess.Tests
 		[Fact]
 		public void SavedFenAndPgnFilesOpenAgain()
 		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 			var app = new Forms.WinChessApplication();
 			app.HumanMove(Move.Parse("e2e4"));
 			string fen = Path.Combine(Path.GetTempPath(), "pragmatichess-test.fen");
 			string pgn = Path.ChangeExtension(fen, ".pgn");
 			app.SaveGame(fen);
 			app.SaveGame(pgn);
+			CultureInfo.CurrentCulture = culture;
+			Assert.Matches("\\[Date \"\\d{4}\\.\\d\\d\\.\\d\\d\"\\]", File.ReadAllText(pgn));
 			app.NewGame();
 			app.LoadGame(fen);
 			Assert.Equal(1, app.Game.Count);
