@@ -129,7 +129,7 @@ namespace Pragmatichess.Forms
 
 		/// <summary>
 		/// Type names must match exactly, including case. Errors are shown to the user instead of
-		/// being thrown.
+		/// being thrown, and the player that failed is not returned.
 		/// </summary>
 		private IPlayer CreatePlayer(string playerType, string properties)
 		{
@@ -160,6 +160,7 @@ namespace Pragmatichess.Forms
 			catch (Exception ex)
 			{
 				Program.ShowError("Loading player failed", ex);
+				p = null;
 			}
 			return p;
 		}
