@@ -250,12 +250,15 @@ namespace Pragmatichess {
 
 		private void ShowOpenGameForm(PgnTags[] pgnTable) {
 			OpenGameForm dialog = new OpenGameForm();
-			dialog.SetGames(pgnTable);
-			if (dialog.ShowDialog() == DialogResult.OK) {
-				LoadPgn(dialog.SelectedGame);
+			try {
+				dialog.SetGames(pgnTable);
+				if (dialog.ShowDialog() == DialogResult.OK) {
+					LoadPgn(dialog.SelectedGame);
+				}
+			} finally {
+				// Dispose runs whether or not a game was chosen, and when loading it throws.
+				dialog.Dispose();
 			}
-			// Dispose runs whether or not a game was chosen.
-			dialog.Dispose();
 		}
 
 		private void OpenGame(string fileName) {
@@ -293,7 +296,8 @@ namespace Pragmatichess {
 						sw.Write(Game.ToPgn());
 					}
 				}
-			} catch (Exception) {
+			} catch (Exception error) {
+				MessageBoxHelper.ShowError("Saving game failed: " + error.ToString());
 			}
 		}
 

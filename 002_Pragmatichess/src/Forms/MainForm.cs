@@ -1118,6 +1118,13 @@ namespace Pragmatichess.Forms
         // Новое оформление доски
         private void LoadBack()
         {
+            // The images and pen of the board shown until now are released first.
+            if (back != null)
+            {
+                back.Dispose();
+                figures.Dispose();
+                pen.Dispose();
+            }
             back = new Bitmap(ImagePath(Config.Board3D ? "board3D.png" : "board2D.png"));
             // The window is sized to the image, so the pixel constants below map one to one onto
             // client coordinates.
@@ -1227,9 +1234,16 @@ namespace Pragmatichess.Forms
                 }
             }
 
+            g.Dispose();
+
             // Replacing BackgroundImage triggers the repaint. DoubleBuffered, set in the
-            // constructor, keeps that repaint from flickering.
+            // constructor, keeps that repaint from flickering. The image it replaces is released.
+            Image oldBackground = BackgroundImage;
             BackgroundImage = bmpNew;     
+            if (oldBackground != null)
+            {
+                oldBackground.Dispose();
+            }
             System.GC.Collect();
         }
 
@@ -1457,7 +1471,7 @@ namespace Pragmatichess.Forms
             }
             catch (Exception ex)
             {
-                Trace.WriteLine(ex);
+                Program.ShowError("Saving game failed", ex);
             }
         }
 
