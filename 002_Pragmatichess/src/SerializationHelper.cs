@@ -64,8 +64,9 @@ namespace Pragmatichess {
 			FieldInfo[] fields = obj.GetType().GetFields();
 			foreach (FieldInfo field in fields) {
 				string name = field.Name;
-				// A null field value is written as an empty string.
-				string value = Convert.ToString(field.GetValue(obj));
+				// A null field value is written as an empty string. The invariant culture matches
+				// the one Load reads with.
+				string value = Convert.ToString(field.GetValue(obj), CultureInfo.InvariantCulture);
 				dictionary[name] = value;
 			}
 			XmlHelper.Save(fileName, dictionary);
