@@ -67,7 +67,8 @@ namespace Pragmatichess
 
 		protected override void Dispose(bool disposing)
 		{
-			// Releases the brushes, pen and piece sheet on explicit disposal.
+			// Releases the brushes, pen, piece sheet, buffer and image attributes on explicit
+			// disposal.
 			base.Dispose(disposing);
 
 			if (disposing)
@@ -90,6 +91,16 @@ namespace Pragmatichess
 				if (_bmpPieces != null)
 				{
 					_bmpPieces.Dispose();
+				}
+
+				if (_buffer != null)
+				{
+					_buffer.Dispose();
+				}
+
+				if (_imageAttr != null)
+				{
+					_imageAttr.Dispose();
 				}
 			}
 		}

@@ -393,8 +393,9 @@ namespace Pragmatichess
 			int piece = board[square];
 
 			// A click on a piece of the side to move selects it, replacing any earlier selection;
-			// any other click made after a selection submits a move from the selected square, e.g.
-			// select 52 then click 36 sends Move(52, 36). Legality is not checked here.
+			// any other click made after a selection submits a move from the selected square and
+			// ends the selection, e.g. select 52 then click 36 sends Move(52, 36). Legality is not
+			// checked here.
 			bool selectStart = board.WhiteMove ? Piece.IsWhite(piece) : Piece.IsBlack(piece);
 			if (selectStart)
 			{
@@ -406,6 +407,7 @@ namespace Pragmatichess
 			else if (fromField != -1)
 			{
 				Move move = new Move(fromField, square);
+				fromField = -1;
 				HumanPlayer.MakeMove(ChessApp, move);
 			}
 		}
