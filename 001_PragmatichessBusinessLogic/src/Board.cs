@@ -111,14 +111,14 @@ namespace Pragmatichess.BusinessLogic
 			_pieces = pieces;
 
 			_whiteMove = whiteMove;
-			_whiteKingSquare = Array.IndexOf(_pieces, (byte) Piece.WhiteKing, 0, _pieces.Length);
-			_blackKingSquare = Array.IndexOf(_pieces, (byte) Piece.BlackKing, 0, _pieces.Length);
+			_whiteKingSquare = Array.IndexOf(_pieces, Piece.WhiteKing, 0, _pieces.Length);
+			_blackKingSquare = Array.IndexOf(_pieces, Piece.BlackKing, 0, _pieces.Length);
 			// LastIndexOf searches backward from 63 through 56, so it picks the highest-numbered
 			// rook; IndexOf below picks the lowest. If no rook is found, the right becomes -1.
-			_whiteShortRook = whiteShort ? Array.LastIndexOf(_pieces, (byte) Piece.WhiteRook, 63, 8) : -1;
-			_whiteLongRook = whiteLong ? Array.IndexOf(_pieces, (byte) Piece.WhiteRook, 56, 8) : -1;
-			_blackShortRook = blackShort ? Array.LastIndexOf(_pieces, (byte) Piece.BlackRook, 7, 8) : -1;
-			_blackLongRook = blackLong ? Array.IndexOf(_pieces, (byte) Piece.BlackRook, 0, 8) : -1;
+			_whiteShortRook = whiteShort ? Array.LastIndexOf(_pieces, Piece.WhiteRook, 63, 8) : -1;
+			_whiteLongRook = whiteLong ? Array.IndexOf(_pieces, Piece.WhiteRook, 56, 8) : -1;
+			_blackShortRook = blackShort ? Array.LastIndexOf(_pieces, Piece.BlackRook, 7, 8) : -1;
+			_blackLongRook = blackLong ? Array.IndexOf(_pieces, Piece.BlackRook, 0, 8) : -1;
 			_enpassant = enpassant;
 			_role50 = role50;
 			_check = -1;
@@ -322,7 +322,7 @@ namespace Pragmatichess.BusinessLogic
 				{
 					for (int j = 0; j < simbol - '0'; j++)
 					{
-						pieces[index++] = (byte) Piece.Empty;
+						pieces[index++] = Piece.Empty;
 					}
 				}
 				else
@@ -374,11 +374,11 @@ namespace Pragmatichess.BusinessLogic
 
 			// Odd offsets (57, 59, 61, 63) here and even offsets (56 to 62) for the next bishop
 			// put the two bishops on squares of opposite colour.
-			pieces[id%4*2 + 8*7 + 1] = (byte) Piece.WhiteBishop;
+			pieces[id%4*2 + 8*7 + 1] = Piece.WhiteBishop;
 			id /= 4;
-			pieces[id%4*2 + 8*7] = (byte) Piece.WhiteBishop;
+			pieces[id%4*2 + 8*7] = Piece.WhiteBishop;
 			id /= 4;
-			PutPiece(pieces, id%6, (byte) Piece.WhiteQueen);
+			PutPiece(pieces, id%6, Piece.WhiteQueen);
 			id /= 6;
 
 			for (int i = 0; i < 5; i++)
@@ -388,7 +388,7 @@ namespace Pragmatichess.BusinessLogic
 
 			for (int i = 8*6; i <= 8*6 + 7; i++)
 			{
-				pieces[i] = (byte) Piece.WhitePawn;
+				pieces[i] = Piece.WhitePawn;
 			}
 
 			// For each square from 48 to 63, writes the opposite-colour piece to the square that
@@ -492,10 +492,10 @@ namespace Pragmatichess.BusinessLogic
 		/// </summary>
 		public Board ToClassic()
 		{
-			bool whiteShort = _pieces[60] == (byte)Piece.WhiteKing && WhiteShortRook == 63;
-			bool whiteLong = _pieces[60] == (byte)Piece.WhiteKing && WhiteLongRook == 56;
-			bool blackShort = _pieces[4] == (byte)Piece.BlackKing && BlackShortRook == 7;
-			bool blackLong = _pieces[4] == (byte)Piece.BlackKing && BlackLongRook == 0;
+			bool whiteShort = _pieces[60] == Piece.WhiteKing && WhiteShortRook == 63;
+			bool whiteLong = _pieces[60] == Piece.WhiteKing && WhiteLongRook == 56;
+			bool blackShort = _pieces[4] == Piece.BlackKing && BlackShortRook == 7;
+			bool blackLong = _pieces[4] == Piece.BlackKing && BlackLongRook == 0;
 
 			if ((WhiteShort == whiteShort) && (WhiteLong == whiteLong) && (BlackShort == blackShort) && (BlackLong == blackLong))
 			{
@@ -541,7 +541,7 @@ namespace Pragmatichess.BusinessLogic
 			// capture are the squares a white pawn attacks it from.
 			foreach(Move capture in Move.BlackPawnCaptures[square])
 			{
-				if (_pieces[capture.DestinationSquare] == (byte) Piece.WhitePawn)
+				if (_pieces[capture.DestinationSquare] == Piece.WhitePawn)
 				{
 					return true;
 				}
@@ -549,7 +549,7 @@ namespace Pragmatichess.BusinessLogic
 
 			foreach(Move move in Move.KnightMoves[square])
 			{
-				if (_pieces[move.DestinationSquare] == (byte) Piece.WhiteKnight)
+				if (_pieces[move.DestinationSquare] == Piece.WhiteKnight)
 				{
 					return true;
 				}
@@ -558,18 +558,18 @@ namespace Pragmatichess.BusinessLogic
 			foreach(Move[] direction in Move.BishopMoves[square])
 			{
 				// The first step of each ray catches an adjacent enemy king.
-				if (_pieces[direction[0].DestinationSquare] == (byte) Piece.WhiteKing)
+				if (_pieces[direction[0].DestinationSquare] == Piece.WhiteKing)
 				{
 					return true;
 				}
 				foreach(Move move in direction)
 				{
 					int captured = _pieces[move.DestinationSquare];
-					if (captured == (byte) Piece.WhiteQueen || captured == (byte) Piece.WhiteBishop)
+					if (captured == Piece.WhiteQueen || captured == Piece.WhiteBishop)
 					{
 						return true;
 					}
-					if (captured != (byte) Piece.Empty)
+					if (captured != Piece.Empty)
 					{
 						// Any other piece blocks the rest of the ray.
 						break;
@@ -579,18 +579,18 @@ namespace Pragmatichess.BusinessLogic
 
 			foreach(Move[] direction in Move.RookMoves[square])
 			{
-				if (_pieces[direction[0].DestinationSquare] == (byte) Piece.WhiteKing)
+				if (_pieces[direction[0].DestinationSquare] == Piece.WhiteKing)
 				{
 					return true;
 				}
 				foreach(Move move in direction)
 				{
 					int captured = _pieces[move.DestinationSquare];
-					if (captured == (byte) Piece.WhiteQueen || captured == (byte) Piece.WhiteRook)
+					if (captured == Piece.WhiteQueen || captured == Piece.WhiteRook)
 					{
 						return true;
 					}
-					if (captured != (byte) Piece.Empty)
+					if (captured != Piece.Empty)
 					{
 						break;
 					}
@@ -607,7 +607,7 @@ namespace Pragmatichess.BusinessLogic
 		{
 			foreach(Move capture in Move.WhitePawnCaptures[square])
 			{
-				if (_pieces[capture.DestinationSquare] == (byte) Piece.BlackPawn)
+				if (_pieces[capture.DestinationSquare] == Piece.BlackPawn)
 				{
 					return true;
 				}
@@ -615,7 +615,7 @@ namespace Pragmatichess.BusinessLogic
 
 			foreach(Move move in Move.KnightMoves[square])
 			{
-				if (_pieces[move.DestinationSquare] == (byte) Piece.BlackKnight)
+				if (_pieces[move.DestinationSquare] == Piece.BlackKnight)
 				{
 					return true;
 				}
@@ -623,18 +623,18 @@ namespace Pragmatichess.BusinessLogic
 
 			foreach(Move[] direction in Move.BishopMoves[square])
 			{
-				if (_pieces[direction[0].DestinationSquare] == (byte) Piece.BlackKing)
+				if (_pieces[direction[0].DestinationSquare] == Piece.BlackKing)
 				{
 					return true;
 				}
 				foreach(Move move in direction)
 				{
 					int captured = _pieces[move.DestinationSquare];
-					if (captured == (byte) Piece.BlackQueen || captured == (byte) Piece.BlackBishop)
+					if (captured == Piece.BlackQueen || captured == Piece.BlackBishop)
 					{
 						return true;
 					}
-					if (captured != (byte) Piece.Empty)
+					if (captured != Piece.Empty)
 					{
 						break;
 					}
@@ -643,18 +643,18 @@ namespace Pragmatichess.BusinessLogic
 
 			foreach(Move[] direction in Move.RookMoves[square])
 			{
-				if (_pieces[direction[0].DestinationSquare] == (byte) Piece.BlackKing)
+				if (_pieces[direction[0].DestinationSquare] == Piece.BlackKing)
 				{
 					return true;
 				}
 				foreach(Move move in direction)
 				{
 					int captured = _pieces[move.DestinationSquare];
-					if (captured == (byte) Piece.BlackQueen || captured == (byte) Piece.BlackRook)
+					if (captured == Piece.BlackQueen || captured == Piece.BlackRook)
 					{
 						return true;
 					}
-					if (captured != (byte) Piece.Empty)
+					if (captured != Piece.Empty)
 					{
 						break;
 					}
@@ -683,7 +683,7 @@ namespace Pragmatichess.BusinessLogic
 			{
 				// Skipping the castling king and rook lets Chess960 positions pass where one of
 				// them already stands on a square the other needs.
-				if (square != fromKing && square != fromRook && _pieces[square] != (byte) Piece.Empty)
+				if (square != fromKing && square != fromRook && _pieces[square] != Piece.Empty)
 				{
 					return false;
 				}
@@ -761,7 +761,7 @@ namespace Pragmatichess.BusinessLogic
 			if(source != destination)
 			{
 				_pieces[destination] = _pieces[source];
-				_pieces[source] = (byte) Piece.Empty;
+				_pieces[source] = Piece.Empty;
 			}
 
 			_whiteMove = !parent._whiteMove;
@@ -791,69 +791,69 @@ namespace Pragmatichess.BusinessLogic
 			int piece = parent[source];
 			switch(piece)
 			{
-				case (byte) Piece.WhitePawn:
+				case Piece.WhitePawn:
 					_role50 = 0;
 					// The pawn taken en passant stands one rank behind the destination, at
 					// destination + 8.
 					if (parent._enpassant == destination)
 					{
-						_pieces[destination + 8] = (byte)Piece.Empty;
+						_pieces[destination + 8] = Piece.Empty;
 					}
 					// A two-square advance (source minus 16) records the square it passed over.
 					if (destination == source - 2*8)
 					{
 						_enpassant = source - 8;
 					}
-					if (moveType == MoveType.QueenPromotion) _pieces[destination] = (byte)Piece.WhiteQueen;
-					if (moveType == MoveType.RookPromotion) _pieces[destination] = (byte)Piece.WhiteRook;
-					if (moveType == MoveType.BishopPromotion) _pieces[destination] = (byte)Piece.WhiteBishop;
-					if (moveType == MoveType.KnightPromotion) _pieces[destination] = (byte)Piece.WhiteKnight;
+					if (moveType == MoveType.QueenPromotion) _pieces[destination] = Piece.WhiteQueen;
+					if (moveType == MoveType.RookPromotion) _pieces[destination] = Piece.WhiteRook;
+					if (moveType == MoveType.BishopPromotion) _pieces[destination] = Piece.WhiteBishop;
+					if (moveType == MoveType.KnightPromotion) _pieces[destination] = Piece.WhiteKnight;
 					break;
-				case (byte) Piece.BlackPawn:
+				case Piece.BlackPawn:
 					_role50 = 0;
 					if (parent._enpassant == destination)
 					{
-						_pieces[destination - 8] = (byte)Piece.Empty;
+						_pieces[destination - 8] = Piece.Empty;
 					}
 					if (destination == source + 2*8)
 					{
 						_enpassant = source + 8;
 					}
-					if (moveType == MoveType.QueenPromotion) _pieces[destination] = (byte)Piece.BlackQueen;
-					if (moveType == MoveType.RookPromotion) _pieces[destination] = (byte)Piece.BlackRook;
-					if (moveType == MoveType.BishopPromotion) _pieces[destination] = (byte)Piece.BlackBishop;
-					if (moveType == MoveType.KnightPromotion) _pieces[destination] = (byte)Piece.BlackKnight;
+					if (moveType == MoveType.QueenPromotion) _pieces[destination] = Piece.BlackQueen;
+					if (moveType == MoveType.RookPromotion) _pieces[destination] = Piece.BlackRook;
+					if (moveType == MoveType.BishopPromotion) _pieces[destination] = Piece.BlackBishop;
+					if (moveType == MoveType.KnightPromotion) _pieces[destination] = Piece.BlackKnight;
 					break;
 				// Any king move loses both rights. When castling, the king already stands on its
 				// target; the rook is lifted from its recorded square and placed on 61 (59 when
 				// castling long). If the rook started on 62 (58), the king now stands there, so
 				// that square is not cleared.
-				case (byte) Piece.WhiteKing:
+				case Piece.WhiteKing:
 					_whiteKingSquare = destination;
 					_whiteShortRook = _whiteLongRook = -1;
 					if (moveType == MoveType.ShortCastling)
 					{
-						if (parent._whiteShortRook != 62) _pieces[parent._whiteShortRook] = (byte)Piece.Empty;
-						_pieces[61] = (byte)Piece.WhiteRook;
+						if (parent._whiteShortRook != 62) _pieces[parent._whiteShortRook] = Piece.Empty;
+						_pieces[61] = Piece.WhiteRook;
 					}
 					if (moveType == MoveType.LongCastling)
 					{
-						if (parent._whiteLongRook != 58) _pieces[parent._whiteLongRook] = (byte)Piece.Empty;
-						_pieces[59] = (byte)Piece.WhiteRook;
+						if (parent._whiteLongRook != 58) _pieces[parent._whiteLongRook] = Piece.Empty;
+						_pieces[59] = Piece.WhiteRook;
 					}
 					break;
-				case (byte) Piece.BlackKing:
+				case Piece.BlackKing:
 					_blackKingSquare = destination;
 					_blackShortRook = _blackLongRook = -1;
 					if (moveType == MoveType.ShortCastling)
 					{
-						if (parent._blackShortRook != 6) _pieces[parent._blackShortRook] = (byte)Piece.Empty;
-						_pieces[5] = (byte)Piece.BlackRook;
+						if (parent._blackShortRook != 6) _pieces[parent._blackShortRook] = Piece.Empty;
+						_pieces[5] = Piece.BlackRook;
 					}
 					if (moveType == MoveType.LongCastling)
 					{
-						if (parent._blackLongRook != 2) _pieces[parent._blackLongRook] = (byte)Piece.Empty;
-						_pieces[3] = (byte)Piece.BlackRook;
+						if (parent._blackLongRook != 2) _pieces[parent._blackLongRook] = Piece.Empty;
+						_pieces[3] = Piece.BlackRook;
 					}
 					break;
 			}
@@ -874,7 +874,7 @@ namespace Pragmatichess.BusinessLogic
 			{
 				int source = move.SourceSquare;
 				int destination = move.DestinationSquare;
-				if ((board[source] == (byte) Piece.WhitePawn && destination <= 7) || (board[source] == (byte) Piece.BlackPawn && destination >= 56))
+				if ((board[source] == Piece.WhitePawn && destination <= 7) || (board[source] == Piece.BlackPawn && destination >= 56))
 				{
 					return new Move(source, destination, MoveType.QueenPromotion);
 				}
@@ -882,13 +882,13 @@ namespace Pragmatichess.BusinessLogic
 				// Short castling accepts sources 57 to 60, to the left of target 62; long castling
 				// accepts 60 to 62, to the right of target 58. Black uses the same ranges on 1 to
 				// 6.
-				if (board.WhiteMove ? (board[source] == (byte) Piece.WhiteKing && destination == 62 && source >= 57 && source <= 60) : 
-					(board[source] == (byte) Piece.BlackKing && destination == 6 && source >= 1 && source <= 4))
+				if (board.WhiteMove ? (board[source] == Piece.WhiteKing && destination == 62 && source >= 57 && source <= 60) : 
+					(board[source] == Piece.BlackKing && destination == 6 && source >= 1 && source <= 4))
 				{
 					return new Move(source, destination, MoveType.ShortCastling);
 				}
-				if (board.WhiteMove ? (board[source] == (byte) Piece.WhiteKing && destination == 58 && source >= 60 && source <= 62) : 
-					(board[source] == (byte) Piece.BlackKing && destination == 2 && source >= 4 && source <= 6))
+				if (board.WhiteMove ? (board[source] == Piece.WhiteKing && destination == 58 && source >= 60 && source <= 62) : 
+					(board[source] == Piece.BlackKing && destination == 2 && source >= 4 && source <= 6))
 				{
 					return new Move(source, destination, MoveType.LongCastling);
 				}
@@ -916,7 +916,7 @@ namespace Pragmatichess.BusinessLogic
 		{
 			for (int i=8*7; i <= 8*7 + 7; i++)
 			{
-				if(pieces[i] == (byte) Piece.Empty)
+				if(pieces[i] == Piece.Empty)
 				{
 					if(emptyIndex-- == 0)
 					{
@@ -933,7 +933,7 @@ namespace Pragmatichess.BusinessLogic
 			
 			for (int i=0; i<pieces.Length; i++)
 			{
-				pieces[i] = (byte) Piece.Empty;
+				pieces[i] = Piece.Empty;
 			}
 
 			return pieces;
