@@ -100,25 +100,20 @@ namespace Pragmatichess.BusinessLogic
 		/// </summary>
 		public static int Symmetric(int square)
 		{
-			return (7 - Square.Rank(square)) * 8 + Square.File(square);
+			return (7 - Rank(square)) * 8 + File(square);
 		}
 		public static char GetFileName(int square)
 		{
-			// 97 is 'a', so file 0 gives 'a'.
-			return Convert.ToChar(97 + Square.File(square));
+			return (char)('a' + File(square));
 		}
 		public static char GetRankName(int square)
 		{
-			// 56 is '8', so row 0 gives '8' and row 7 gives '1'.
-			return Convert.ToChar(56 - Square.Rank(square));
+			// Row 0 gives '8' and row 7 gives '1'.
+			return (char)('8' - Rank(square));
 		}
 		public static string GetName(int square)
 		{
-			return string.Concat(new object[]
-			{
-				Square.GetFileName(square),
-				Square.GetRankName(square)
-			});
+			return string.Concat(GetFileName(square), GetRankName(square));
 		}
 		public static int Parse(string name)
 		{
@@ -126,9 +121,9 @@ namespace Pragmatichess.BusinessLogic
 			{
 				throw new ArgumentNullException("name");
 			}
-			// Expects at least two characters and checks no range: "e4" gives 4 + (56 - 52) * 8 =
+			// Expects at least two characters and checks no range: "e4" gives 4 + ('8' - '4') * 8 =
 			// 36, which is E4.
-			return name[0] - 'a' + (56 - name[1]) * 8;
+			return name[0] - 'a' + ('8' - name[1]) * 8;
 		}
 	}
 }
