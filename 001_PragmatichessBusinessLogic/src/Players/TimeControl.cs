@@ -1,5 +1,5 @@
 /*
- * Holds a per-move search limit of either depth or time, using 2147483647 (int.MaxValue) to mean
+ * Holds a per-move search limit of either depth or time, using int.MaxValue to mean
  * no limit on the other bound; instances come from the factories or subclasses, since the
  * constructor is protected.
  */
@@ -15,7 +15,7 @@ namespace Pragmatichess.BusinessLogic.Players
 			get
 			{
 				// Three seconds per move with no depth limit.
-				return TimeControl.CreateFixedTime(3000);
+				return CreateFixedTime(3000);
 			}
 		}
 		protected TimeControl(int maxDepth, int maxMillisecondsPerMove)
@@ -25,11 +25,11 @@ namespace Pragmatichess.BusinessLogic.Players
 		}
 		public static TimeControl CreateFixedTime(int milliseconds)
 		{
-			return new TimeControl(2147483647, milliseconds);
+			return new TimeControl(int.MaxValue, milliseconds);
 		}
 		public static TimeControl CreateFixedDepth(int depth)
 		{
-			return new TimeControl(depth, 2147483647);
+			return new TimeControl(depth, int.MaxValue);
 		}
 		public int MaxDepth
 		{
@@ -49,19 +49,13 @@ namespace Pragmatichess.BusinessLogic.Players
 		{
 			// A depth limit is reported before a time limit; only when both equal int.MaxValue
 			// does the text read infinite.
-			if (this._maxDepth != 2147483647)
+			if (this._maxDepth != int.MaxValue)
 			{
-				return string.Format(CultureInfo.InvariantCulture, "depth {0}", new object[]
-				{
-					this._maxDepth
-				});
+				return string.Format(CultureInfo.InvariantCulture, "depth {0}", this._maxDepth);
 			}
-			if (this._maxMillisecondsPerMove != 2147483647)
+			if (this._maxMillisecondsPerMove != int.MaxValue)
 			{
-				return string.Format(CultureInfo.InvariantCulture, "movetime {0}", new object[]
-				{
-					this._maxMillisecondsPerMove
-				});
+				return string.Format(CultureInfo.InvariantCulture, "movetime {0}", this._maxMillisecondsPerMove);
 			}
 			return "infinite";
 		}
