@@ -25,21 +25,21 @@ namespace Pragmatichess.BusinessLogic.Players
 			}
 			Game game;
 			Move bestMove;
-			Test.ParseEpd(epd, out game, out bestMove);
+			ParseEpd(epd, out game, out bestMove);
 			Move move = player.CompMove(game, timeControl);
 			return object.ReferenceEquals(move, bestMove);
 		}
 		internal static void ParseEpd(string epd, out Game game, out Move bestMove)
 		{
-			int num = epd.IndexOf("bm");
-			int num2 = epd.IndexOf(";");
+			int bmIndex = epd.IndexOf("bm");
+			int semicolonIndex = epd.IndexOf(";");
 			// Text before bm becomes the position, with 0 1 appended as the move counters; bm must
 			// be present and precede the first semicolon, else IndexOf gives -1 and Substring
 			// throws.
-			string fen = epd.Substring(0, num) + "0 1";
+			string fen = epd.Substring(0, bmIndex) + "0 1";
 			// Skips bm and one space, so "w - - bm Qd1+;" yields the move name Qd1+.
-			int num3 = num + 3;
-			string name = epd.Substring(num3, num2 - num3);
+			int nameStart = bmIndex + 3;
+			string name = epd.Substring(nameStart, semicolonIndex - nameStart);
 			game = new Game(Board.Parse(fen));
 			bestMove = SanConverter.GetPosition(game.CurrentPosition, name).Move;
 		}
