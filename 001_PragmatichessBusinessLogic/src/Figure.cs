@@ -81,7 +81,7 @@ namespace Pragmatichess.BusinessLogic
 		{
 			// The codes 0 to 5 are white and 7 to 12 are black; Empty (6) belongs to neither,
 			// which is why both tests use strict comparisons.
-			return (figure < 6);
+			return (figure < Empty);
 		}
 
 		/// <summary>
@@ -93,7 +93,7 @@ namespace Pragmatichess.BusinessLogic
 		/// </returns>
 		public static bool IsBlack(int figure)
 		{
-			return (figure > 6);
+			return (figure > Empty);
 		}
 
 		/// <summary>
@@ -103,7 +103,7 @@ namespace Pragmatichess.BusinessLogic
 		/// <returns>Converted value.</returns>
 		public static int ToWhite(int figure)
 		{
-			if (figure > 6)
+			if (figure > Empty)
 			{
 				// The two colours are offset by 7, for example BQ 11 becomes WQ 4. Empty passes
 				// through unchanged.
@@ -120,7 +120,7 @@ namespace Pragmatichess.BusinessLogic
 		/// <returns>Converted value.</returns>
 		public static int ToBlack(int figure)
 		{
-			if (figure < 6)
+			if (figure < Empty)
 			{
 				figure += 7;
 			}

@@ -24,27 +24,27 @@ namespace Pragmatichess.BusinessLogic
 		public static bool IsWhite(int piece)
 		{
 			// Empty is neither white nor black.
-			return piece < 0x06;
+			return piece < Empty;
 		}
 
 		public static bool IsBlack(int piece)
 		{
-			return piece > 0x06;
+			return piece > Empty;
 		}
 
 		public static int ToOpponent(int piece)
 		{
 			// Same kind of piece, other color, found through the gap of 7: WhiteRook 3 becomes
 			// BlackRook 10, and Empty stays 6.
-			if (piece < 0x06)
+			if (piece < Empty)
 			{
 				return piece + 7;
 			}
-			if (piece > 0x06)
+			if (piece > Empty)
 			{
 				return piece - 7;
 			}
-			return 6;
+			return Empty;
 		}
 	}
 }
