@@ -95,13 +95,13 @@ namespace Pragmatichess.BusinessLogic.Players
         /// <summary>
         /// Raises the <see cref="MoveEvent"/> event.
         /// </summary>
-        /// <param name="bs">An <see cref="MoveEventArgs"/> that contains the event data.</param>
-        private void OnMoveEvent(MoveEventArgs bs)
+        /// <param name="e">An <see cref="MoveEventArgs"/> that contains the event data.</param>
+        private void OnMoveEvent(MoveEventArgs e)
 		{
 			// With no subscriber, the move is silently discarded.
 			if (MoveEvent != null)
 			{
-				MoveEvent.Invoke(this, bs);
+				MoveEvent.Invoke(this, e);
 			}
 		}
 	}
